@@ -66,7 +66,7 @@ namespace Evvonex.Common
         /// <summary>
         /// A message with no arguments is written as it is, so it may hold braces.
         /// </summary>
-        private static string Format(string format, object[] args)
+        internal static string Format(string format, object[] args)
         {
             return args == null || args.Length == 0 ? format : string.Format(format, args);
         }
@@ -80,8 +80,6 @@ namespace Evvonex.Common
 
         private class Indenter : IDisposable
         {
-            private bool _disposed;
-
             public Indenter()
             {
                 Trace.Indent();
@@ -89,11 +87,7 @@ namespace Evvonex.Common
 
             public void Dispose()
             {
-                if (!_disposed)
-                {
-                    _disposed = true;
-                    Trace.Unindent();
-                }
+                Trace.Unindent();
             }
         }
         #endregion

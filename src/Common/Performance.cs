@@ -13,7 +13,7 @@ namespace Evvonex.Common
         /// </summary>
         public static Logger Log(string format, params object[] args)
         {
-            return new Logger(args == null || args.Length == 0 ? format : string.Format(format, args));
+            return new Logger(Evvonex.Common.Log.Format(format, args));
         }
 
         /// <summary>
@@ -31,11 +31,7 @@ namespace Evvonex.Common
 
             public void Dispose()
             {
-                if (_stopwatch.IsRunning)
-                {
-                    _stopwatch.Stop();
-                    Evvonex.Common.Log.DetailedFlow("{0} ({1} ms)", _message, _stopwatch.ElapsedMilliseconds);
-                }
+                Evvonex.Common.Log.DetailedFlow("{0} ({1} ms)", _message, _stopwatch.ElapsedMilliseconds);
             }
         }
     }

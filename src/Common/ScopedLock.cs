@@ -11,8 +11,6 @@ namespace Evvonex.Common
         [ThreadStatic]
         private static int _openScopes;
 
-        private bool _disposed;
-
         protected ScopedLock()
         {
             _openScopes++;
@@ -28,11 +26,7 @@ namespace Evvonex.Common
 
         public void Dispose()
         {
-            if (!_disposed)
-            {
-                _disposed = true;
-                _openScopes--;
-            }
+            _openScopes--;
         }
     }
 }

@@ -41,12 +41,12 @@ namespace Evvonex.Common
             }
         }
 
+        /// <summary>
+        /// Language files are only read.
+        /// </summary>
         public void WriteXml(XmlWriter writer)
         {
-            foreach (KeyValuePair<string, string> entry in this)
-            {
-                new XElement("data", new XAttribute("name", entry.Key), new XElement("value", entry.Value)).WriteTo(writer);
-            }
+            throw new NotSupportedException();
         }
 
         #region comparers
