@@ -99,13 +99,15 @@ namespace Evvonex.Localization
         /// </summary>
         public static void Initialize(string fontConfigurationRepositoryPath)
         {
-            // Checked outside the lock, so two threads can both pass; the one that waits will then
-            // run the whole body again after the first finishes.
             if (IsInitializing || IsInitialized) 
                 return;
 
             lock (_lockObject)
             {
+                // Checked again, as a thread that waited for the lock finds the work done.
+                if (IsInitialized)
+                    return;
+
                 try
                 {
                     IsInitializing = true;

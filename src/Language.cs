@@ -193,10 +193,10 @@ namespace Evvonex.Localization
 
         protected internal string GetString(string tokenId)
         {
-            // Without a dictionary the token id itself is returned as the text.
+            // Without a dictionary there is no text, so GetString(Token) goes on to the fallback.
             if (Dictionary == null)
             {
-                return tokenId;
+                return null;
             }
 
             string entry;

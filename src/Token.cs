@@ -301,8 +301,9 @@ namespace Evvonex.Localization
 
     private string ExpandCompositeToken( bool translateNestedTokens )
     {
-      // When built from a token, the format string is that token's text in the current language.
-      var formatString = _formatString ?? ApplicationStrings.CurrentLanguage.GetString( new Token( _id ) );
+      // When built from a token, the format string is that token's text in the current language,
+      // or its id while no language is set.
+      var formatString = _formatString ?? ( ApplicationStrings.CurrentLanguage == null ? _id : ApplicationStrings.CurrentLanguage.GetString( new Token( _id ) ) );
       var formatArgs   = new List<object>();
 
       if ( _formatArguments != null )

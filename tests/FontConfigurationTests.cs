@@ -75,6 +75,7 @@ namespace Evvonex.Localization.Tests
             try
             {
                 Assert.Equal("NO_LANGUAGE", Token.FromId("NO_LANGUAGE").Text);
+                Assert.Equal("NO_LANGUAGE", new Token(Token.FromId("NO_LANGUAGE"), "x").Text);
                 ApplicationStrings.LoadLanguage("en", "en", "English");
                 Assert.Equal("en", ApplicationStrings.CurrentLanguage.Culture);
 
