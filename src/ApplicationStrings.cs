@@ -55,7 +55,7 @@ namespace Evvonex.Localization
                     // At design time this asks the CurrentCulture setter for "en", which only
                     // takes effect if "en" was loaded before. Otherwise the language stays null
                     // and the getter returns null.
-                    CurrentCulture = "en";
+                    CurrentCulture = Constants.DesignTimeCulture;
                 }
                 return _currentLanguage;
             }
@@ -124,7 +124,7 @@ namespace Evvonex.Localization
             var newLanguage = new Language(culture, cultureName, name);
             // The "en" language becomes the logging language. Reset does not clear this field, so
             // the logging language outlives a Reset.
-            if ("en".Equals(newLanguage.Culture))
+            if (Constants.LoggingCulture.Equals(newLanguage.Culture))
             {
                 _loggingLanguage = newLanguage;
             }

@@ -117,7 +117,7 @@ namespace Evvonex.Localization
 
                     if (fontConfigurationRepositoryPath == null)
                     {
-                        fontConfigurationRepositoryPath = "FontConfiguration.xml";
+                        fontConfigurationRepositoryPath = Constants.DefaultFontConfigurationRepositoryPath;
                     }
 
                     using (Performance.Logger logger = Performance.Log("Loaded (deserialized) the font configuration with a text reader (Path = '{0}').", fontConfigurationRepositoryPath))

@@ -271,7 +271,7 @@ namespace Evvonex.Localization
       return new Token( mStringBuilder.ToString(), mFormatArgs.ToArray() );
     }
 
-    private static Token _colonToken = new Token( "SEPARATOR_COLON" );
+    private static Token _colonToken = new Token( Constants.ColonTokenId );
     #endregion
 
     #region ICloneable implementation
