@@ -567,12 +567,12 @@ namespace Evvonex.Localization
 
                         if (_currentUILanguage != null)
                         {
-                            foreach (FontFamily fontFamiliy in _currentFontConfiguration.FontFamilies)
+                            foreach (FontFamily fontFamily in _currentFontConfiguration.FontFamilies)
                             {
-                                if (_currentUILanguage.FontFamilyCode == fontFamiliy.Code)
+                                if (_currentUILanguage.FontFamilyCode == fontFamily.Code)
                                 {
-                                    _currentFontFamily = fontFamiliy;
-                                    _fonts = fontFamiliy.Fonts;
+                                    _currentFontFamily = fontFamily;
+                                    _fonts = fontFamily.Fonts;
 
                                     // Cache cleared only when a matching family is found;
                                     // otherwise the old fonts stay in use.

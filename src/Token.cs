@@ -256,19 +256,19 @@ namespace Evvonex.Localization
     /// </summary>
     public static Token Merge( params Token[] formatArguments )
     {
-      var mStringBuilder = new StringBuilder();
-      var mFormatArgs    = new List<Object>();
+      var formatBuilder = new StringBuilder();
+      var formatArgs    = new List<Object>();
 
       if ( formatArguments != null )
         for ( int i = 0; i < formatArguments.Length; i++ )
         {
-          mStringBuilder.Append( string.Format( "{{{0}}}", i ) );
-          mFormatArgs.Add( formatArguments[i] );
+          formatBuilder.Append( string.Format( "{{{0}}}", i ) );
+          formatArgs.Add( formatArguments[i] );
         }
 
       // A null or empty array leaves no arguments, and the constructor then throws
       // ArgumentNullException.
-      return new Token( mStringBuilder.ToString(), mFormatArgs.ToArray() );
+      return new Token( formatBuilder.ToString(), formatArgs.ToArray() );
     }
 
     private static Token _colonToken = new Token( Constants.ColonTokenId );
@@ -309,27 +309,27 @@ namespace Evvonex.Localization
       if ( _formatArguments != null )
         foreach ( var argument in _formatArguments )
         {
-          var argument2 = argument;
+          var formatArg = argument;
 
-          if ( argument2 != null )
+          if ( formatArg != null )
           {
-            if ( argument2 is Token )
-              argument2 = translateNestedTokens ? ( ( Token ) argument2 ).Text : ( ( Token ) argument2 ).Id;
-            else if ( argument2 is Token? )
+            if ( formatArg is Token )
+              formatArg = translateNestedTokens ? ( ( Token ) formatArg ).Text : ( ( Token ) formatArg ).Id;
+            else if ( formatArg is Token? )
             {
               // Boxing a nullable stores either the inner Token or null, so this branch appears
               // never to match.
-              if ( ( ( Token? ) argument2 ).HasValue )
-                argument2 = translateNestedTokens ? ( ( Token? ) argument2 ).Value.Text : ( ( Token? ) argument2 ).Value.Id;
+              if ( ( ( Token? ) formatArg ).HasValue )
+                formatArg = translateNestedTokens ? ( ( Token? ) formatArg ).Value.Text : ( ( Token? ) formatArg ).Value.Id;
               else
               {
                 Log.Error( "Token.Text.get(): Undefined Token? in formatArguments list!" );
-                argument2 = null;
+                formatArg = null;
               }
             }
           }
 
-          formatArgs.Add( argument2 );
+          formatArgs.Add( formatArg );
         }
 
       // Null arguments are formatted as empty text by string.Format.
