@@ -120,7 +120,7 @@ namespace Evvonex.Localization
                         fontConfigurationRepositoryPath = Constants.DefaultFontConfigurationRepositoryPath;
                     }
 
-                    using (Performance.Logger logger = Performance.Log("Loaded (deserialized) the font configuration with a text reader (Path = '{0}').", fontConfigurationRepositoryPath))
+                    using (Performance.Log("Loaded (deserialized) the font configuration with a text reader (Path = '{0}').", fontConfigurationRepositoryPath))
                     {
                         try
                         {
@@ -413,8 +413,6 @@ namespace Evvonex.Localization
             _currentUILanguage = null;
             _currentFontFamily = null;
 
-            _isMinimalConfiguration = false;
-
             ApplicationStrings.Reset();
         }
         #endregion
@@ -639,8 +637,7 @@ namespace Evvonex.Localization
         {
             try
             {
-                IntPtr ptr = IntPtr.Zero;
-                IntPtr dc = Api.GetDC(ptr);
+                IntPtr dc = Api.GetDC(IntPtr.Zero);
 
                 using (Graphics g = Graphics.FromHdc(dc))
                 {
@@ -653,7 +650,7 @@ namespace Evvonex.Localization
                     }
                 }
 
-                Api.ReleaseDC(ptr, dc);
+                Api.ReleaseDC(IntPtr.Zero, dc);
             }
             catch (Exception exception)
             {

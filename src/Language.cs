@@ -234,20 +234,9 @@ namespace Evvonex.Localization
                 // missing file is checked again on each access.
                 if (_dictionary == null && !_failedToLoadDictionary)
                 {
-                    bool languageExists = false;
-
-                    try
+                    if (LanguageExists)
                     {
-                        languageExists = LanguageExists;
-                    }
-                    catch (Exception)
-                    {
-                        throw;
-                    }
-
-                    if (languageExists)
-                    {
-                        using (Performance.Logger logger = Performance.Log("Loaded (deserialized) the language with a string reader (Culture = '{0}').", Culture))
+                        using (Performance.Log("Loaded (deserialized) the language with a string reader (Culture = '{0}').", Culture))
                         {
                             try
                             {

@@ -168,10 +168,10 @@ namespace Evvonex.Localization
         if ( ! right.HasValue || right.Value.IsEmpty )
           return true;
         else
-          return right.Value.Equals( ( Object ) left );
+          return right.Value.Equals( left );
       }
       else
-        return left.Value.Equals( ( Object ) right );
+        return left.Value.Equals( right );
     }
 
     public static Boolean operator != ( Token? left, Token? right )
@@ -423,10 +423,7 @@ namespace Evvonex.Localization
         var values = new System.Collections.ArrayList();
 
         foreach ( PropertyInfo p in GetProperties().Values )
-        {
-          object[] arguments = null;
-          values.Add( p.GetValue( null, arguments ) );
-        }
+          values.Add( p.GetValue( null, null ) );
 
         _values = new StandardValuesCollection( values.ToArray() );
       }
